@@ -1,0 +1,237 @@
+using System;
+using System.Net;
+using System.IO;
+using Microsoft.VisualBasic.Devices;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Static helpers for the download; a cancel state of -1, shared process-wide, makes DownloadFile
+/// stop at its next check.
+/// </summary>
+internal sealed class NetworkUtility
+{
+    private static int statusvalue;
+    public NetworkUtility()
+    {
+
+    }
+
+    public static int GetCancelState()
+    {
+        return statusvalue;
+    }
+    public static void SetCancelState(int state)
+    {
+        statusvalue = state;
+    }
+
+    #region ############## Network Check
+    /// <summary>
+    /// Returns true only when the OS reports a network, the COM probe reports a connection, and a
+    /// GET on the probe address answers 200 within 15 s; any exception yields false.
+    /// </summary>
+    public static bool CheckConnectivity()
+    {
+        bool result = false;
+
+        try
+        {
+            String llWebAdr = LicenseDetector.ProgramFileOne;
+
+            Network myNetwork = new Network();
+
+            if (myNetwork.IsAvailable)
+            {
+                var connectionProbe = (IConnectionProbe)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("8856F961-340A-11D0-A96B-00C04FD705A2")));
+
+                if (connectionProbe.Connected)
+                {
+                    HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(llWebAdr);
+                    myReq.Timeout = 15000; // millisec
+                    myReq.Method = "GET";
+                    HttpWebResponse myResp = (HttpWebResponse)myReq.GetResponse();
+
+                    if (myResp.StatusCode == HttpStatusCode.OK)
+                    {
+                        result = true;
+                    }
+                    else
+                    {
+                        result = false;
+                    }
+
+                    myResp.Close();
+                }
+            }
+        }
+        catch
+        {
+            // nothing
+        }
+
+        return result; 
+    }
+    #endregion
+
+    #region ############## File Size Check
+    /// <summary>
+    /// Sends a full GET only to read Content-Length, then aborts the request; a missing header, a
+    /// bad header or a failed request all give 0.
+    /// </summary>
+    public static long GetRemoteFileSize(string Url)
+    {
+        long length;
+        try
+        {
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Url);
+            req.Timeout = 15000; // millisec
+            req.Method = "GET";
+            HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
+
+            length = long.Parse(resp.Headers.Get("Content-Length"));
+            req.Abort();
+            resp.Close();
+        }
+        catch
+        {
+            length = 0;
+        }
+        return length;
+    }
+
+    #endregion
+
+    #region ############# Download
+    /// <summary>
+    /// Returns true only after the whole body has been read to its end. The file is recreated empty
+    /// beforehand, so OldFileSize is always 0 and the range always begins at byte 0. The two
+    /// PictureBox parameters are not read.
+    /// </summary>
+    public static bool DownloadFile(String theURL, String localFileName,System.Windows.Forms.PictureBox pTransParentPictureBox,System.Windows.Forms.PictureBox pCancleWaitingPictureBox)
+    {
+         bool retVal = false;
+        
+         HttpWebResponse response = null;
+        FileStream LocalFileStream;
+        Stream responseStream = Stream.Null;
+
+        retVal = false;
+        try
+        {
+         var   instance = (IConnectionProbe) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("8856F961-340A-11D0-A96B-00C04FD705A2")));
+
+            if (instance.Connected)
+            {
+                int bytesRead = 0;
+
+                if (GetCancelState() == -1)
+                {
+                    return retVal;
+                }
+
+                var downFileSize = GetRemoteFileSize(theURL);
+
+
+                if (downFileSize > 0)
+                {
+                    if (File.Exists(localFileName))
+                    {
+                        File.SetAttributes(localFileName, System.IO.FileAttributes.Normal);
+                        File.Delete(localFileName);
+                    }
+
+                    FileStream newFile = File.Create(localFileName);
+                    newFile.Close();
+
+                    long OldFileSize = 0;
+
+                    UInt64 ClientDataDownCount = 0;
+                    if (GetCancelState() == -1)
+                    {
+                        return retVal;
+                    }
+
+                    if (downFileSize > OldFileSize)
+                    {
+                            HttpWebRequest instance2 = (HttpWebRequest)WebRequest.Create(theURL);
+                            instance2.Timeout = 15000; // millisec
+                            // The 2 s read timeout makes a stalled stream throw, so the catch
+                            // returns false instead of the download hanging.
+                            instance2.ReadWriteTimeout = 2000;
+
+                        instance2.AddRange((int)OldFileSize);
+
+                        response = (HttpWebResponse)instance2.GetResponse();
+                        if (GetCancelState() == -1)
+                        {                                
+                            response.Close();
+                            return retVal;
+                        }
+
+                        responseStream = response.GetResponseStream();
+
+                            LocalFileStream = new FileStream(localFileName, System.IO.FileMode.Open);
+                        LocalFileStream.Seek(OldFileSize, System.IO.SeekOrigin.Begin);
+                        if (GetCancelState() == -1)
+                        {
+                            LocalFileStream.Close();
+                            responseStream.Close();
+                            response.Close();
+                            return retVal;
+                        }
+                        do
+                        {
+                            // Reads in 7 KB chunks; the cancel state is checked once per chunk, so
+                            // a cancel takes effect within one read.
+                            byte[] buffer = new byte[7 * 1024];
+                            bytesRead = responseStream.Read(buffer, 0, 7 * 1024);
+                            if (bytesRead > 0)
+                            {
+                                LocalFileStream.Write(buffer, 0, bytesRead);
+                                ClientDataDownCount = (UInt64)(ClientDataDownCount + (UInt64)bytesRead);
+                                LocalFileStream.Flush();
+                            }
+                            else
+                            {
+                                LocalFileStream.Close();
+                                retVal = true;
+                                break;
+                            }
+                        }
+                        while (GetCancelState() != -1);
+                        LocalFileStream.Close();
+                        responseStream.Close();
+                        response.Close();
+
+                    }
+                    else
+                    {
+                        retVal = false;
+                    }
+
+                }
+                else
+                {
+                    retVal = false;
+                }
+
+            }
+
+        }
+        catch (Exception)
+        {
+        }
+        // Runs on every path that leaves the try normally or through the catch; Stream.Null makes
+        // the close harmless when no response stream was opened.
+        responseStream.Close();
+        if (response != null)
+        {
+            response.Close();
+        }
+        return retVal;
+    }
+    #endregion
+
+}
