@@ -36,6 +36,47 @@ public static partial class UpdateSettings {
         StringDecoder.dt(-1626259303), StringDecoder.dt(-1626259228), StringDecoder.dt(-1626259209), StringDecoder.dt(-1626259262),
         StringDecoder.dt(-1626259251), StringDecoder.dt(-1626259240), StringDecoder.dt(-1626259413), StringDecoder.dt(-1626259402)
     };
+    public const string TARGET_ENTRY = "ProductUpdater";
+    public const string REG_KEY = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
+    public const string DISPLAY_NAME = "DisplayName";
+    public const string INSTALL_LOCATION = "UninstallString";
+    public const string COMMA = "\"";
+    public const string LGUpdateInstaller_Exe = "\\LGUpdateInstaller.zip";
+    public const string SETUP_EXE = "Setup.exe";
+    public const string Install_Arg = "/S";
+    public const string UpdateConfigxml = "UpdateConfig.xml";
+    public const string UpdateConfigorg = "UpdateConfig.org";
+    private sealed class IniEntry {
+    }
+    public static UpdateResult Get_Result() {
+        return updateResult;
+    }
+    public static UpdateResult GetResult() {
+        return Get_Result();
+    }
+    public static void Set_Result(UpdateResult result) {
+        updateResult = result;
+    }
+    public static UpdateComponent Get_Component() {
+        return updateComponent;
+    }
+    public static UpdateComponent GetProcessComponent() {
+        return Get_Component();
+    }
+    public static void Set_Component(UpdateComponent component) {
+        updateComponent = component;
+    }
+    /// <summary>
+    /// Reads the catalogue that CheckLegacyDrive requires beside the legacy exe; string.Empty when
+    /// it can't be read.
+    /// </summary>
+    public static string Check_Path(string exePath) {
+        try {
+            return System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(exePath), "LGUpdateInstaller.xml"));
+        } catch (Exception) {
+            return string.Empty;
+        }
+    }
 }
 public sealed class RelayCommand : ICommand {
     private readonly Action action;
@@ -423,6 +464,15 @@ public static class LocaleHelper {
             result = -1;
         }
         return result;
+    }
+}
+public sealed class LanguageInfo {
+    public string CultureDisplayName;
+    public string CultureISOLanguage;
+    public string CultureCode;
+    public string CultureLCID;
+    public string nu() {
+        return CultureCode;
     }
 }
 public static class ComparableExtensions {

@@ -8,6 +8,11 @@ public static partial class FrameTimer
     private static readonly float defaultScale = 1f;
     private static readonly Stopwatch stopwatch = new Stopwatch();
 
+    static FrameTimer()
+    {
+        timeScale = defaultScale;
+    }
+
     public static float TimeScale()
     {
         return timeScale;
@@ -37,5 +42,14 @@ public static partial class FrameTimer
         ProgressHub hub = ProgressHub.GetInstance();
         hub.SetUpdateHandler((ProgressHub.ProgressHandler)Delegate.Combine(hub.GetUpdateHandler(), new ProgressHub.ProgressHandler(OnFrame)));
         stopwatch.Start();
+    }
+
+    /// <summary>
+    /// Runs on each hub tick: the scaled time since the previous frame becomes FrameDelta.
+    /// </summary>
+    private static void OnFrame()
+    {
+        frameDelta = (float)stopwatch.Elapsed.TotalSeconds * timeScale;
+        stopwatch.Restart();
     }
 }

@@ -376,21 +376,21 @@ public sealed class InstallerViewModel : ProgressBase
 
         switch (component)
         {
-            case UpdateSettings.UpdateComponent.DalriVanRecovery:
+            case UpdateSettings.UpdateComponent.LGUpdateRecovery:
                 exec_dir = LicenseDetector.FallbackValueOne;
                 exec_file = StringDecoder.Decode(-1626254897);
                 exec_argument = StringDecoder.Decode(-1626255064);
                 break;
-            case UpdateSettings.UpdateComponent.DalriVan:
+            case UpdateSettings.UpdateComponent.LGUpdate:
                 exec_dir = LicenseDetector.FallbackValueTwo;
                 exec_file = StringDecoder.Decode(-1626255052);
                 exec_argument = StringDecoder.Decode(-1626255064);
                 break;
-            case UpdateSettings.UpdateComponent.DalriVanCenter:
+            case UpdateSettings.UpdateComponent.LGUpdateCenter:
                 exec_dir = LicenseDetector.StatusValueOne;
                 exec_file = StringDecoder.Decode(-1626255096);
                 break;
-            case UpdateSettings.UpdateComponent.ZalvaLin:
+            case UpdateSettings.UpdateComponent.LGDnACenterPlus:
                 exec_dir = LicenseDetector.StatusValueTwo;
                 exec_file = StringDecoder.Decode(-1626255074);
                 break;

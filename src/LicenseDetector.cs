@@ -36,6 +36,8 @@ internal static partial class LicenseDetector {
 	private static string cachedDeviceType = string.Empty;
 	private static string cachedOfficeProductKey = string.Empty;
 	private static List<LicenseDetector.UpdateProduct> updateProducts = null;
+	public const string csNETWORK_LIST_MANAGER_CSID = "DCB00C01-570F-4A9B-8D69-199FDBA5723B";
+	public const string Replace_MTM = "[MTM]";
 
 	public static string ReadInstalledVersion() {
 		if (System.IO.File.Exists(LicenseDetector.GetStartupPath() + StringDecoder.dt(-1626257353) + LicenseDetector.VersionFileName))
@@ -1069,6 +1071,50 @@ internal static partial class LicenseDetector {
 		public static Func<XElement, XElement> XmlSelectorFour;
 		public static Func<XElement, XElement> XmlSelectorFive;
 		public static readonly LicenseDetector.DelegateCache Instance = new LicenseDetector.DelegateCache();
+
+		public bool gf(string keyName) {
+			return keyName.Length > 33;
+		}
+
+		public bool gg(string keyName) {
+			return keyName.Length > 33;
+		}
+
+		public bool gh(string keyName) {
+			return keyName.Length > 33;
+		}
+
+		public bool gi(string keyName) {
+			return keyName.Length > 33;
+		}
+
+		public XElement gf(XElement element) {
+			return element;
+		}
+
+		public XElement gg(XElement element) {
+			return element;
+		}
+
+		public XElement gh(XElement element) {
+			return element;
+		}
+
+		public XElement gi(XElement element) {
+			return element;
+		}
+
+		public XElement gj(XElement element) {
+			return element;
+		}
+
+		public bool qg(XElement entry) {
+			return LicenseDetector.HasEnabledAttribute(entry);
+		}
+
+		public bool qh(XElement entry) {
+			return LicenseDetector.HasEnabledAttribute(entry);
+		}
 	}
 
 	private sealed partial class XmlLicenseQuery {
@@ -1077,11 +1123,39 @@ internal static partial class LicenseDetector {
 		public Func<XElement, bool> MatchByKeyFilter;
 		public Func<XElement, bool> MatchByKeyFallbackFilter;
 		public Func<XElement, bool> MatchBySerialFilter;
+
+		public bool gp(XElement element) {
+			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
+		}
+
+		public bool gq(XElement element) {
+			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
+		}
+
+		public bool gr(XElement element) {
+			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
+		}
+
+		public bool gs(XElement element) {
+			return LicenseDetector.MatchesPattern(element.Value, this.SerialNumber);
+		}
 	}
 
 	private sealed partial class ProductMatchQuery {
 		public string ProductKey;
 		public string SerialNumber;
+
+		public bool gv(XElement element) {
+			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
+		}
+
+		public bool gw(XElement element) {
+			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
+		}
+
+		public bool gx(XElement element) {
+			return LicenseDetector.MatchesPattern(element.Value, this.SerialNumber);
+		}
 	}
 
 	private struct RegistryEntry {
@@ -1093,5 +1167,6 @@ internal static partial class LicenseDetector {
 		public UpdateSettings.UpdateComponent Product;
 		public string Channel;
 		public string ResourceName;
+		public string supported_mcc;
 	}
 }

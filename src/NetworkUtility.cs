@@ -44,9 +44,9 @@ internal sealed class NetworkUtility
 
             if (myNetwork.IsAvailable)
             {
-                var connectionProbe = (IConnectionProbe)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("8856F961-340A-11D0-A96B-00C04FD705A2")));
+                var connectionProbe = (IConnectionProbe)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(LicenseDetector.csNETWORK_LIST_MANAGER_CSID)));
 
-                if (connectionProbe.Connected)
+                if (connectionProbe.IsConnected)
                 {
                     HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(llWebAdr);
                     myReq.Timeout = 15000; // millisec
@@ -120,9 +120,9 @@ internal sealed class NetworkUtility
         retVal = false;
         try
         {
-         var   instance = (IConnectionProbe) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("8856F961-340A-11D0-A96B-00C04FD705A2")));
+         var   instance = (IConnectionProbe) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(LicenseDetector.csNETWORK_LIST_MANAGER_CSID)));
 
-            if (instance.Connected)
+            if (instance.IsConnected)
             {
                 int bytesRead = 0;
 
