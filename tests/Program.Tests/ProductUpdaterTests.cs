@@ -23,4 +23,22 @@ public class ProductUpdaterTests
         SpinWait.SpinUntil(() => stages.Count >= 2, TimeSpan.FromSeconds(5));
         Assert.Equal(new[] { 1, 2 }, stages.Keys.OrderBy(stage => stage));
     }
+
+    [Fact]
+    public void PausedRunHoldsAfterStageOneUntilResumed()
+    {
+        ManualResetEventSlim stageOne = new ManualResetEventSlim();
+        ManualResetEventSlim completed = new ManualResetEventSlim();
+        ProductUpdater updater = new ProductUpdater();
+        updater.AddProgressListener((sender, e) => { if (e.ProgressPercentage == 1) stageOne.Set(); });
+        updater.AddCompletedListener((sender, e) => completed.Set());
+        updater.SetPaused(true);
+
+        updater.StartWorker();
+
+        Assert.True(stageOne.Wait(TimeSpan.FromSeconds(30)));
+        Assert.False(completed.Wait(TimeSpan.FromSeconds(3)));
+        updater.SetPaused(false);
+        Assert.True(completed.Wait(TimeSpan.FromSeconds(30)));
+    }
 }
