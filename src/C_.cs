@@ -440,7 +440,7 @@ public static class LocaleHelper {
             int checkvalue;
             char[] arrCharA = a.ToCharArray();
             char[] arrCharB = b.ToCharArray();
-            for (i = 0; i < arrCharA.Length; i++) {
+            for (i = 0; i < arrCharA.Length && i < arrCharB.Length; i++) {
                 // Ordinal compare by UTF-16 code unit, so uppercase letters sort before lowercase
                 // ones.
                 checkvalue = arrCharA[i].CompareTo(arrCharB[i]);

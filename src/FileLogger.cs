@@ -18,6 +18,7 @@ internal sealed class FileLogger
 
     public static void WriteSessionLog(string tag, string message, string appName)
     {
+        lock (syncRoot)
         try
         {
             // The path is fixed on the first call only, so later calls reuse the same session

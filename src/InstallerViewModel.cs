@@ -477,8 +477,8 @@ public sealed class InstallerViewModel : ProgressBase
         
         if (UpdateSettings.GetResult() == UpdateSettings.UpdateResult.SUCCESS || UpdateSettings.GetResult() == UpdateSettings.UpdateResult.SUCCESS_INSTALLED)
         {
-            // Find returns null when no product has supported_mcc "VENDOR", and reading
-            // ResourceName would then throw; the fallback only covers a null ResourceName.
+            // UpdateProduct is a struct, so Find returns a default one with a null ResourceName
+            // when no product has supported_mcc "VENDOR", and the fallback below covers it.
             String  manufacturer = LicenseDetector.GetUpdateProducts().Find((obj)=>obj.supported_mcc=="VENDOR").ResourceName;
             if(manufacturer==null){
                 manufacturer = "Manufacturer"; 

@@ -768,6 +768,14 @@ internal static partial class LicenseDetector {
 		return false;
 	}
 
+	// Loads a downloaded catalogue and closes the file again, so that it can be deleted later.
+	public static XElement LoadXmlFile(string fileName) {
+		using (System.IO.FileStream stream = System.IO.File.OpenRead(fileName))
+		{
+			return XElement.Load(stream);
+		}
+	}
+
 	public static bool HasLicenseFile() {
 		bool flag = LicenseDetector.MatchesLicenseFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne);
 		if (flag)
@@ -782,7 +790,7 @@ internal static partial class LicenseDetector {
 		LicenseDetector.XmlLicenseQuery query = new LicenseDetector.XmlLicenseQuery();
 		query.SerialNumber = LicenseDetector.GetSerialNumber();
 		query.ProductKey = LicenseDetector.GetOfficeProductKey();
-		XElement root = XElement.Load(System.IO.File.OpenRead(fileName));
+		XElement root = LicenseDetector.LoadXmlFile(fileName);
 		if (!string.IsNullOrEmpty(query.ProductKey))
 		{
 			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(new Func<XElement, bool>(query.gp));
@@ -851,10 +859,10 @@ internal static partial class LicenseDetector {
 	}
 
 	public static bool HasLegacyLicense() {
-		IEnumerable<XElement> entries = XElement.Load(System.IO.File.OpenRead(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne)).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.DelegateCache.XmlPredicateOne ?? (LicenseDetector.DelegateCache.XmlPredicateOne = new Func<XElement, bool>(LicenseDetector.DelegateCache.Instance.qg)));
+		IEnumerable<XElement> entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.DelegateCache.XmlPredicateOne ?? (LicenseDetector.DelegateCache.XmlPredicateOne = new Func<XElement, bool>(LicenseDetector.DelegateCache.Instance.qg)));
 		if (!entries.Any())
 		{
-			entries = XElement.Load(System.IO.File.OpenRead(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileTwo)).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.DelegateCache.XmlPredicateTwo ?? (LicenseDetector.DelegateCache.XmlPredicateTwo = new Func<XElement, bool>(LicenseDetector.DelegateCache.Instance.qh)));
+			entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileTwo).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.DelegateCache.XmlPredicateTwo ?? (LicenseDetector.DelegateCache.XmlPredicateTwo = new Func<XElement, bool>(LicenseDetector.DelegateCache.Instance.qh)));
 		}
 		return entries.Any();
 	}
@@ -863,7 +871,7 @@ internal static partial class LicenseDetector {
 		LicenseDetector.ProductMatchQuery query = new LicenseDetector.ProductMatchQuery();
 		query.SerialNumber = LicenseDetector.GetSerialNumber();
 		query.ProductKey = LicenseDetector.GetOfficeProductKey();
-		XElement root = XElement.Load(System.IO.File.OpenRead(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne));
+		XElement root = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne);
 		if (!string.IsNullOrEmpty(query.ProductKey))
 		{
 			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(new Func<XElement, bool>(query.gv));

@@ -83,12 +83,14 @@ internal sealed class NetworkUtility
     public static long GetRemoteFileSize(string Url)
     {
         long length;
+        HttpWebRequest req = null;
+        HttpWebResponse resp = null;
         try
         {
-            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(Url);
+            req = (HttpWebRequest)WebRequest.Create(Url);
             req.Timeout = 15000; // millisec
             req.Method = "GET";
-            HttpWebResponse resp = (HttpWebResponse)req.GetResponse();
+            resp = (HttpWebResponse)req.GetResponse();
 
             length = long.Parse(resp.Headers.Get("Content-Length"));
             req.Abort();
@@ -97,6 +99,11 @@ internal sealed class NetworkUtility
         catch
         {
             length = 0;
+            if (resp != null)
+            {
+                req.Abort();
+                resp.Close();
+            }
         }
         return length;
     }
@@ -114,7 +121,7 @@ internal sealed class NetworkUtility
          bool retVal = false;
         
          HttpWebResponse response = null;
-        FileStream LocalFileStream;
+        FileStream LocalFileStream = null;
         Stream responseStream = Stream.Null;
 
         retVal = false;
@@ -225,6 +232,10 @@ internal sealed class NetworkUtility
         }
         // Runs on every path that leaves the try normally or through the catch; Stream.Null makes
         // the close harmless when no response stream was opened.
+        if (LocalFileStream != null)
+        {
+            LocalFileStream.Close();
+        }
         responseStream.Close();
         if (response != null)
         {
