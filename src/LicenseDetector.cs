@@ -468,7 +468,7 @@ internal static partial class LicenseDetector {
 				}
 				RegistryKey registryKey = baseKey.OpenSubKey(StringDecoder.dt(-1626258223), false);
 				string[] subKeyNames = registryKey.GetSubKeyNames();
-				foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.KeyFilterOne ?? (LicenseDetector.DelegateCache.KeyFilterOne = new Func<string, bool>(LicenseDetector.DelegateCache.Instance.gf))))
+				foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.Instance.IsLongKeyName))
 				{
 					RegistryKey entryKey = registryKey.OpenSubKey(keyName);
 					foreach (string name in entryKey.GetSubKeyNames())
@@ -489,7 +489,7 @@ internal static partial class LicenseDetector {
 				}
 				if (string.IsNullOrEmpty(LicenseDetector.cachedOfficeProductKey))
 				{
-					foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.KeyFilterTwo ?? (LicenseDetector.DelegateCache.KeyFilterTwo = new Func<string, bool>(LicenseDetector.DelegateCache.Instance.gg))))
+					foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.Instance.IsLongKeyName))
 					{
 						RegistryKey entryKey = registryKey.OpenSubKey(keyName);
 						foreach (string name in entryKey.GetSubKeyNames())
@@ -508,7 +508,7 @@ internal static partial class LicenseDetector {
 				}
 				if (string.IsNullOrEmpty(LicenseDetector.cachedOfficeProductKey))
 				{
-					foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.KeyFilterThree ?? (LicenseDetector.DelegateCache.KeyFilterThree = new Func<string, bool>(LicenseDetector.DelegateCache.Instance.gh))))
+					foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.Instance.IsLongKeyName))
 					{
 						RegistryKey entryKey = registryKey.OpenSubKey(keyName);
 						foreach (string name in entryKey.GetSubKeyNames())
@@ -530,7 +530,7 @@ internal static partial class LicenseDetector {
 				}
 				if (string.IsNullOrEmpty(LicenseDetector.cachedOfficeProductKey))
 				{
-					foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.KeyFilterFour ?? (LicenseDetector.DelegateCache.KeyFilterFour = new Func<string, bool>(LicenseDetector.DelegateCache.Instance.gi))))
+					foreach (string keyName in subKeyNames.Where(LicenseDetector.DelegateCache.Instance.IsLongKeyName))
 					{
 						if (keyName.Length > 33 && keyName.Substring(29, 4) == StringDecoder.dt(-1626255650))
 						{
@@ -793,19 +793,15 @@ internal static partial class LicenseDetector {
 		XElement root = LicenseDetector.LoadXmlFile(fileName);
 		if (!string.IsNullOrEmpty(query.ProductKey))
 		{
-			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(new Func<XElement, bool>(query.gp));
+			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(query.HasProductKey);
 			if (entries.Any())
 			{
 				foreach (XElement entry in entries)
 				{
 					if (entry.Attribute(StringDecoder.dt(-1626259018)).Value == StringDecoder.dt(-1626258191))
 					{
-						IEnumerable<XElement> children = entries.Descendants(StringDecoder.dt(-1626259065)).Select(LicenseDetector.DelegateCache.XmlSelectorOne ?? (LicenseDetector.DelegateCache.XmlSelectorOne = new Func<XElement, XElement>(LicenseDetector.DelegateCache.Instance.gf)));
-						if (query.MatchByKeyFilter == null)
-						{
-							query.MatchByKeyFilter = new Func<XElement, bool>(query.gq);
-						}
-						foreach (XElement child in children.Where(query.MatchByKeyFilter))
+						IEnumerable<XElement> children = entries.Descendants(StringDecoder.dt(-1626259065));
+						foreach (XElement child in children.Where(query.HasProductKey))
 						{
 							if (LicenseDetector.HasEnabledAttribute(child))
 							{
@@ -821,12 +817,8 @@ internal static partial class LicenseDetector {
 			}
 			else
 			{
-				IEnumerable<XElement> children = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065)).Select(LicenseDetector.DelegateCache.XmlSelectorTwo ?? (LicenseDetector.DelegateCache.XmlSelectorTwo = new Func<XElement, XElement>(LicenseDetector.DelegateCache.Instance.gg)));
-				if (query.MatchByKeyFallbackFilter == null)
-				{
-					query.MatchByKeyFallbackFilter = new Func<XElement, bool>(query.gr);
-				}
-				foreach (XElement child in children.Where(query.MatchByKeyFallbackFilter))
+				IEnumerable<XElement> children = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065));
+				foreach (XElement child in children.Where(query.HasProductKey))
 				{
 					if (LicenseDetector.HasEnabledAttribute(child))
 					{
@@ -837,12 +829,8 @@ internal static partial class LicenseDetector {
 		}
 		else if (!string.IsNullOrEmpty(query.SerialNumber))
 		{
-			IEnumerable<XElement> children = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065)).Select(LicenseDetector.DelegateCache.XmlSelectorThree ?? (LicenseDetector.DelegateCache.XmlSelectorThree = new Func<XElement, XElement>(LicenseDetector.DelegateCache.Instance.gh)));
-			if (query.MatchBySerialFilter == null)
-			{
-				query.MatchBySerialFilter = new Func<XElement, bool>(query.gs);
-			}
-			foreach (XElement child in children.Where(query.MatchBySerialFilter))
+			IEnumerable<XElement> children = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065));
+			foreach (XElement child in children.Where(query.MatchesSerialNumber))
 			{
 				if (LicenseDetector.HasEnabledAttribute(child))
 				{
@@ -859,10 +847,10 @@ internal static partial class LicenseDetector {
 	}
 
 	public static bool HasLegacyLicense() {
-		IEnumerable<XElement> entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.DelegateCache.XmlPredicateOne ?? (LicenseDetector.DelegateCache.XmlPredicateOne = new Func<XElement, bool>(LicenseDetector.DelegateCache.Instance.qg)));
+		IEnumerable<XElement> entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.HasEnabledAttribute);
 		if (!entries.Any())
 		{
-			entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileTwo).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.DelegateCache.XmlPredicateTwo ?? (LicenseDetector.DelegateCache.XmlPredicateTwo = new Func<XElement, bool>(LicenseDetector.DelegateCache.Instance.qh)));
+			entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileTwo).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.HasEnabledAttribute);
 		}
 		return entries.Any();
 	}
@@ -874,7 +862,7 @@ internal static partial class LicenseDetector {
 		XElement root = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne);
 		if (!string.IsNullOrEmpty(query.ProductKey))
 		{
-			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(new Func<XElement, bool>(query.gv));
+			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(query.HasProductKey);
 			if (entries.Any())
 			{
 				foreach (XElement entry in entries)
@@ -891,14 +879,14 @@ internal static partial class LicenseDetector {
 					}
 				}
 			}
-			else if (root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065)).Select(LicenseDetector.DelegateCache.XmlSelectorFour ?? (LicenseDetector.DelegateCache.XmlSelectorFour = new Func<XElement, XElement>(LicenseDetector.DelegateCache.Instance.gi))).Any(new Func<XElement, bool>(query.gw)))
+			else if (root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065)).Any(query.HasProductKey))
 			{
 				return true;
 			}
 		}
 		else if (!string.IsNullOrEmpty(query.SerialNumber))
 		{
-			if (root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065)).Select(LicenseDetector.DelegateCache.XmlSelectorFive ?? (LicenseDetector.DelegateCache.XmlSelectorFive = new Func<XElement, XElement>(LicenseDetector.DelegateCache.Instance.gj))).Any(new Func<XElement, bool>(query.gx)))
+			if (root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Descendants(StringDecoder.dt(-1626259065)).Any(query.MatchesSerialNumber))
 			{
 				return true;
 			}
@@ -1067,84 +1055,22 @@ internal static partial class LicenseDetector {
 
 	[Serializable]
 	private sealed partial class DelegateCache {
-		public static Func<string, bool> KeyFilterOne;
-		public static Func<string, bool> KeyFilterTwo;
-		public static Func<string, bool> KeyFilterThree;
-		public static Func<string, bool> KeyFilterFour;
-		public static Func<XElement, XElement> XmlSelectorOne;
-		public static Func<XElement, XElement> XmlSelectorTwo;
-		public static Func<XElement, XElement> XmlSelectorThree;
-		public static Func<XElement, bool> XmlPredicateOne;
-		public static Func<XElement, bool> XmlPredicateTwo;
-		public static Func<XElement, XElement> XmlSelectorFour;
-		public static Func<XElement, XElement> XmlSelectorFive;
 		public static readonly LicenseDetector.DelegateCache Instance = new LicenseDetector.DelegateCache();
 
-		public bool gf(string keyName) {
+		public bool IsLongKeyName(string keyName) {
 			return keyName.Length > 33;
-		}
-
-		public bool gg(string keyName) {
-			return keyName.Length > 33;
-		}
-
-		public bool gh(string keyName) {
-			return keyName.Length > 33;
-		}
-
-		public bool gi(string keyName) {
-			return keyName.Length > 33;
-		}
-
-		public XElement gf(XElement element) {
-			return element;
-		}
-
-		public XElement gg(XElement element) {
-			return element;
-		}
-
-		public XElement gh(XElement element) {
-			return element;
-		}
-
-		public XElement gi(XElement element) {
-			return element;
-		}
-
-		public XElement gj(XElement element) {
-			return element;
-		}
-
-		public bool qg(XElement entry) {
-			return LicenseDetector.HasEnabledAttribute(entry);
-		}
-
-		public bool qh(XElement entry) {
-			return LicenseDetector.HasEnabledAttribute(entry);
 		}
 	}
 
 	private sealed partial class XmlLicenseQuery {
 		public string ProductKey;
 		public string SerialNumber;
-		public Func<XElement, bool> MatchByKeyFilter;
-		public Func<XElement, bool> MatchByKeyFallbackFilter;
-		public Func<XElement, bool> MatchBySerialFilter;
 
-		public bool gp(XElement element) {
+		public bool HasProductKey(XElement element) {
 			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
 		}
 
-		public bool gq(XElement element) {
-			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
-		}
-
-		public bool gr(XElement element) {
-			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
-		}
-
-		public bool gs(XElement element) {
+		public bool MatchesSerialNumber(XElement element) {
 			return LicenseDetector.MatchesPattern(element.Value, this.SerialNumber);
 		}
 	}
@@ -1153,15 +1079,11 @@ internal static partial class LicenseDetector {
 		public string ProductKey;
 		public string SerialNumber;
 
-		public bool gv(XElement element) {
+		public bool HasProductKey(XElement element) {
 			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
 		}
 
-		public bool gw(XElement element) {
-			return ((string)element.Attribute(StringDecoder.dt(-1626255829)) ?? string.Empty).Split(new char[] { ',' }).Contains(this.ProductKey);
-		}
-
-		public bool gx(XElement element) {
+		public bool MatchesSerialNumber(XElement element) {
 			return LicenseDetector.MatchesPattern(element.Value, this.SerialNumber);
 		}
 	}
