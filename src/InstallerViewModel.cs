@@ -337,18 +337,18 @@ public sealed class InstallerViewModel : ProgressBase
     private void Finish()
     {
         FileLogger.AppendLogEntry("Finish", "View_FinishClick");
-        FileLogger.AppendLogEntry("Finish", StringDecoder.Decode(-1626253757) + UpdateSettings.GetResult().ToString());
+        FileLogger.AppendLogEntry("Finish", StringDecoder.Decode(-1626253757) + UpdateSettings.Get_Result().ToString());
 
 
         // Both success results count; the run-after-install checkbox is consulted only for them.
-        if (UpdateSettings.GetResult() == UpdateSettings.UpdateResult.SUCCESS || UpdateSettings.GetResult() == UpdateSettings.UpdateResult.SUCCESS_INSTALLED)
+        if (UpdateSettings.Get_Result() == UpdateSettings.UpdateResult.SUCCESS || UpdateSettings.Get_Result() == UpdateSettings.UpdateResult.SUCCESS_INSTALLED)
         {
             FileLogger.AppendLogEntry("Finish", "Common.RunAfterInstall() "+ View.chkRundefault.IsChecked);
 
 
             if (View.chkRundefault.IsChecked ==true)
             {
-                runDefaultApp(UpdateSettings.GetProcessComponent());
+                runDefaultApp(UpdateSettings.Get_Component());
             }                
         }
         FileLogger.AppendLogEntry("Finish", StringDecoder.Decode(-1626254922));
@@ -475,7 +475,7 @@ public sealed class InstallerViewModel : ProgressBase
         }
 
         
-        if (UpdateSettings.GetResult() == UpdateSettings.UpdateResult.SUCCESS || UpdateSettings.GetResult() == UpdateSettings.UpdateResult.SUCCESS_INSTALLED)
+        if (UpdateSettings.Get_Result() == UpdateSettings.UpdateResult.SUCCESS || UpdateSettings.Get_Result() == UpdateSettings.UpdateResult.SUCCESS_INSTALLED)
         {
             // UpdateProduct is a struct, so Find returns a default one with a null ResourceName
             // when no product has supported_mcc "VENDOR", and the fallback below covers it.
@@ -486,7 +486,7 @@ public sealed class InstallerViewModel : ProgressBase
 
             View.mSuccesTextBlock.Text = prop["MSG_MAIN_SUCCESS_CONTENT"].ToString().Replace("[MANUFACTURER]", manufacturer);
 
-            switch (UpdateSettings.GetResult())
+            switch (UpdateSettings.Get_Result())
             {
                 case UpdateSettings.UpdateResult.SUCCESS:
                     View.chkRundefault.Content = prop["Common.runDefaultApp"].ToString().Replace("[MANUFACTURER]", manufacturer);
@@ -506,7 +506,7 @@ public sealed class InstallerViewModel : ProgressBase
         else
         {
 
-            switch (UpdateSettings.GetResult())
+            switch (UpdateSettings.Get_Result())
             {
                 case UpdateSettings.UpdateResult.ERROR_MANUFACTURER:
                     View.mMainManufacturerError.Text = prop["MSG_MAIN_MANUFACTURER_ERROR"].ToString();

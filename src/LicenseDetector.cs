@@ -89,7 +89,7 @@ internal static partial class LicenseDetector {
 	public static string GetMachineCode() {
 		if (string.IsNullOrEmpty(LicenseDetector.cachedMachineCode))
 		{
-			LicenseDetector.cachedMachineCode = LocaleHelper.GetCurrentLanguageInfo().nu();
+			LicenseDetector.cachedMachineCode = LocaleHelper.GetCurrentLanguageInfo().CultureCode;
 		}
 		return LicenseDetector.cachedMachineCode;
 	}

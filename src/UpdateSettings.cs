@@ -40,7 +40,7 @@ public static partial class UpdateSettings {
     public const string REG_KEY = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall";
     public const string DISPLAY_NAME = "DisplayName";
     public const string INSTALL_LOCATION = "UninstallString";
-    public const string COMMA = "\"";
+    public const string QUOTE = "\"";
     public const string LGUpdateInstaller_Exe = "\\LGUpdateInstaller.zip";
     public const string SETUP_EXE = "Setup.exe";
     public const string Install_Arg = "/S";
@@ -51,17 +51,11 @@ public static partial class UpdateSettings {
     public static UpdateResult Get_Result() {
         return updateResult;
     }
-    public static UpdateResult GetResult() {
-        return Get_Result();
-    }
     public static void Set_Result(UpdateResult result) {
         updateResult = result;
     }
     public static UpdateComponent Get_Component() {
         return updateComponent;
-    }
-    public static UpdateComponent GetProcessComponent() {
-        return Get_Component();
     }
     public static void Set_Component(UpdateComponent component) {
         updateComponent = component;
@@ -117,19 +111,19 @@ public static class LocaleHelper {
     private static extern UInt16 GetUserDefaultUILanguage();
     public static string GetLanguageName() {
         string languageName = StringDecoder.dt(-1626255885);
-        ushort lctmp = GetUserDefaultUILanguage();
+        ushort languageId = GetUserDefaultUILanguage();
         // The low byte of a LANGID is the primary language and the high byte the sublanguage, so
         // 0x0416 and 0x0816 both land in case 0x16 and are told apart by the full value.
-        switch ((lctmp & 0x00FF)) {
+        switch ((languageId & 0x00FF)) {
           case 0x12:
             languageName = StringDecoder.dt(-1626255873);
             break;
           // A 0x16 value that is neither 0x0416 nor 0x0816 matches no branch and keeps the default
           // from the first assignment.
           case 0x16:
-            if (lctmp == 0x0416)
+            if (languageId == 0x0416)
                 languageName = StringDecoder.dt(-1626255925);
-            else if (lctmp == 0x0816)
+            else if (languageId == 0x0816)
                 languageName = StringDecoder.dt(-1626255913);
             break;
           case 0x06:
@@ -141,7 +135,7 @@ public static class LocaleHelper {
           // Only 0x0C0A and 0x080A are mapped; other variants with this primary language keep the
           // default.
           case 0x0A:
-            if (lctmp == 0x0C0A || lctmp == 0x080A)
+            if (languageId == 0x0C0A || languageId == 0x080A)
                 languageName = StringDecoder.dt(-1626256069);
             break;
           case 0x0B:
@@ -149,9 +143,9 @@ public static class LocaleHelper {
             break;
           // A 0x0C value other than 0x040C or 0x0C0C keeps the default.
           case 0x0C:
-            if (lctmp == 0x040C)
+            if (languageId == 0x040C)
                 languageName = StringDecoder.dt(-1626256109);
-            else if (lctmp == 0x0C0C)
+            else if (languageId == 0x0C0C)
                 languageName = StringDecoder.dt(-1626256097);
             break;
           case 0x14:
@@ -166,7 +160,7 @@ public static class LocaleHelper {
           // 0x0004, 0x7804, 0x1004 and 0x0804 share one name, and every other 0x04 variant gets
           // the second one.
           case 0x04:
-            if (lctmp == 0x0004 || lctmp == 0x7804 || lctmp == 0x1004 || lctmp == 0x0804)
+            if (languageId == 0x0004 || languageId == 0x7804 || languageId == 0x1004 || languageId == 0x0804)
                 languageName = StringDecoder.dt(-1626256049);
             else
                 languageName = StringDecoder.dt(-1626256037);
@@ -180,7 +174,7 @@ public static class LocaleHelper {
           // 0x0809 gets its own name, and every other 0x09 variant gets the same value as the
           // default.
           case 0x09:
-            if (lctmp == 0x0809)
+            if (languageId == 0x0809)
                 languageName = StringDecoder.dt(-1626256193);
             else
                 languageName = StringDecoder.dt(-1626255885);
@@ -224,8 +218,8 @@ public static class LocaleHelper {
         try {
             // Masking with 0x03FF keeps the 10-bit primary language id, so 0x0816 & 0x03FF is 0x16
             // and 0x0C0C & 0x03FF is 0x0C.
-            int LCID = culture.LCID & 0x03FF;
-            switch (LCID) {
+            int primaryLanguage = culture.LCID & 0x03FF;
+            switch (primaryLanguage) {
               case 0x0001:
                 result.CultureCode = StringDecoder.dt(-1626256336);
                 break;
@@ -471,9 +465,6 @@ public sealed class LanguageInfo {
     public string CultureISOLanguage;
     public string CultureCode;
     public string CultureLCID;
-    public string nu() {
-        return CultureCode;
-    }
 }
 public static class ComparableExtensions {
     /// <summary>
