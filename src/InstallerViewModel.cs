@@ -288,7 +288,7 @@ public sealed class InstallerViewModel : ProgressBase
         CultureInfo culture = new CultureInfo(LocaleHelper.GetLanguageName());
         System.Threading.Thread.CurrentThread.CurrentCulture = culture;
 
-        LicenseDetector.SetLicenseKey(prop["AppTitle"].ToString());
+        LicenseDetector.SetAppTitle(prop["AppTitle"].ToString());
         Version = LicenseDetector.ReadInstalledVersion();
         // Creates the session log file; AppendLogEntry returns without writing while the file is
         // missing, so the log entry just below depends on this running first.
@@ -377,21 +377,21 @@ public sealed class InstallerViewModel : ProgressBase
         switch (component)
         {
             case UpdateSettings.UpdateComponent.LGUpdateRecovery:
-                exec_dir = LicenseDetector.FallbackValueOne;
+                exec_dir = LicenseDetector.LGUpdateRecoveryKey;
                 exec_file = StringDecoder.Decode(-1626254897);
                 exec_argument = StringDecoder.Decode(-1626255064);
                 break;
             case UpdateSettings.UpdateComponent.LGUpdate:
-                exec_dir = LicenseDetector.FallbackValueTwo;
+                exec_dir = LicenseDetector.LGUpdateKey;
                 exec_file = StringDecoder.Decode(-1626255052);
                 exec_argument = StringDecoder.Decode(-1626255064);
                 break;
             case UpdateSettings.UpdateComponent.LGUpdateCenter:
-                exec_dir = LicenseDetector.StatusValueOne;
+                exec_dir = LicenseDetector.LGUpdateCenterKey;
                 exec_file = StringDecoder.Decode(-1626255096);
                 break;
             case UpdateSettings.UpdateComponent.LGDnACenterPlus:
-                exec_dir = LicenseDetector.StatusValueTwo;
+                exec_dir = LicenseDetector.LGDnACenterPlusKey;
                 exec_file = StringDecoder.Decode(-1626255074);
                 break;
             default:
@@ -477,9 +477,9 @@ public sealed class InstallerViewModel : ProgressBase
         
         if (UpdateSettings.Get_Result() == UpdateSettings.UpdateResult.SUCCESS || UpdateSettings.Get_Result() == UpdateSettings.UpdateResult.SUCCESS_INSTALLED)
         {
-            // UpdateProduct is a struct, so Find returns a default one with a null ResourceName
+            // UpdateProduct is a struct, so Find returns a default one with a null DisplayName
             // when no product has supported_mcc "VENDOR", and the fallback below covers it.
-            String  manufacturer = LicenseDetector.GetUpdateProducts().Find((obj)=>obj.supported_mcc=="VENDOR").ResourceName;
+            String  manufacturer = LicenseDetector.GetUpdateProducts().Find((obj)=>obj.supported_mcc=="VENDOR").DisplayName;
             if(manufacturer==null){
                 manufacturer = "Manufacturer"; 
             }

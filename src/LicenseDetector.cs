@@ -7,32 +7,32 @@ using Microsoft.Win32;
 internal static partial class LicenseDetector {
 	private static string cachedUiCulture;
 	public static string StoredVersion = string.Empty;
-	private static string cachedLicenseKey = string.Empty;
+	private static string cachedAppTitle = string.Empty;
 	private static string cachedDataFolder = string.Empty;
 	private static string cachedStartupPath = string.Empty;
-	private static string cachedMachineCode = string.Empty;
+	private static string cachedCultureCode = string.Empty;
 	private static string cachedOsName = string.Empty;
-	private static string cachedSetupMarker = string.Empty;
-	public static string LicenseFileOne = StringDecoder.dt(-1626255810);
-	public static string LicenseFileTwo = StringDecoder.dt(-1626255853);
+	private static string cachedBaseUrl = string.Empty;
+	public static string LGUpdateInstallerXml = StringDecoder.dt(-1626255810);
+	public static string DriverXml = StringDecoder.dt(-1626255853);
 	public static string VersionFileName = StringDecoder.dt(-1626255773);
 	public static string FileSuffix = StringDecoder.dt(-1626255759);
-	public static string BasePathOne = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626255799));
-	public static string BasePathTwo = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626255799));
-	public static string ProgramPathA = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626256961));
-	public static string ProgramPathB = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626256923));
-	public static string ProgramPathC = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626256942));
-	public static string ProgramPathRoot = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626257092));
-	public static string ProgramFileOne = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626257125), LicenseDetector.LicenseFileOne);
-	public static string ProgramFileTwo = string.Concat(LicenseDetector.GetSetupMarker(), StringDecoder.dt(-1626257125), LicenseDetector.LicenseFileTwo);
+	public static string BasePathOne = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626255799));
+	public static string BasePathTwo = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626255799));
+	public static string ProgramPathA = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626256961));
+	public static string ProgramPathB = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626256923));
+	public static string ProgramPathC = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626256942));
+	public static string ProgramPathRoot = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626257092));
+	public static string LGUpdateInstallerXmlUrl = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626257125), LicenseDetector.LGUpdateInstallerXml);
+	public static string DriverXmlUrl = string.Concat(LicenseDetector.GetBaseUrl(), StringDecoder.dt(-1626257125), LicenseDetector.DriverXml);
 	public static string ProgramRootFile = string.Concat(LicenseDetector.ProgramPathRoot, LicenseDetector.FileSuffix);
-	public static string FallbackValueOne = StringDecoder.dt(-1626257047);
-	public static string FallbackValueTwo = StringDecoder.dt(-1626257047);
-	public static string StatusValueOne = StringDecoder.dt(-1626257230);
-	public static string StatusValueTwo = StringDecoder.dt(-1626257161);
+	public static string LGUpdateRecoveryKey = StringDecoder.dt(-1626257047);
+	public static string LGUpdateKey = StringDecoder.dt(-1626257047);
+	public static string LGUpdateCenterKey = StringDecoder.dt(-1626257230);
+	public static string LGDnACenterPlusKey = StringDecoder.dt(-1626257161);
 	private static string cachedSerialNumber = string.Empty;
 	private static string cachedDeviceId = string.Empty;
-	private static string cachedUserKey = string.Empty;
+	private static string cachedModelFileName = string.Empty;
 	private static string cachedDeviceType = string.Empty;
 	private static string cachedOfficeProductKey = string.Empty;
 	private static List<LicenseDetector.UpdateProduct> updateProducts = null;
@@ -51,12 +51,12 @@ internal static partial class LicenseDetector {
 		return LicenseDetector.StoredVersion;
 	}
 
-	public static string GetLicenseKey() {
-		return LicenseDetector.cachedLicenseKey;
+	public static string GetAppTitle() {
+		return LicenseDetector.cachedAppTitle;
 	}
 
-	public static void SetLicenseKey(string text) {
-		LicenseDetector.cachedLicenseKey = text;
+	public static void SetAppTitle(string text) {
+		LicenseDetector.cachedAppTitle = text;
 	}
 
 	public static string EnsureDataFolder() {
@@ -86,12 +86,12 @@ internal static partial class LicenseDetector {
 		return LicenseDetector.cachedStartupPath;
 	}
 
-	public static string GetMachineCode() {
-		if (string.IsNullOrEmpty(LicenseDetector.cachedMachineCode))
+	public static string GetCultureCode() {
+		if (string.IsNullOrEmpty(LicenseDetector.cachedCultureCode))
 		{
-			LicenseDetector.cachedMachineCode = LocaleHelper.GetCurrentLanguageInfo().CultureCode;
+			LicenseDetector.cachedCultureCode = LocaleHelper.GetCurrentLanguageInfo().CultureCode;
 		}
-		return LicenseDetector.cachedMachineCode;
+		return LicenseDetector.cachedCultureCode;
 	}
 
 	public static string GetOsName() {
@@ -317,26 +317,26 @@ internal static partial class LicenseDetector {
 		return int.Parse(text);
 	}
 
-	public static string GetSetupMarker() {
-		if (string.IsNullOrEmpty(LicenseDetector.cachedSetupMarker))
+	public static string GetBaseUrl() {
+		if (string.IsNullOrEmpty(LicenseDetector.cachedBaseUrl))
 		{
 			try
 			{
 				if (System.IO.File.Exists(LicenseDetector.GetStartupPath() + StringDecoder.dt(-1626258123)))
 				{
-					LicenseDetector.cachedSetupMarker = StringDecoder.dt(-1626258171);
+					LicenseDetector.cachedBaseUrl = StringDecoder.dt(-1626258171);
 				}
 				else
 				{
-					LicenseDetector.cachedSetupMarker = StringDecoder.dt(-1626258053);
+					LicenseDetector.cachedBaseUrl = StringDecoder.dt(-1626258053);
 				}
 			}
 			catch (Exception)
 			{
-				LicenseDetector.cachedSetupMarker = StringDecoder.dt(-1626258053);
+				LicenseDetector.cachedBaseUrl = StringDecoder.dt(-1626258053);
 			}
 		}
-		return LicenseDetector.cachedSetupMarker;
+		return LicenseDetector.cachedBaseUrl;
 	}
 
 	public static string GetSerialNumber() {
@@ -369,12 +369,12 @@ internal static partial class LicenseDetector {
 		return LicenseDetector.cachedDeviceId;
 	}
 
-	public static string GetUserKey() {
-		return LicenseDetector.cachedUserKey;
+	public static string GetModelFileName() {
+		return LicenseDetector.cachedModelFileName;
 	}
 
-	public static void SetUserKey(string text) {
-		LicenseDetector.cachedUserKey = text;
+	public static void SetModelFileName(string text) {
+		LicenseDetector.cachedModelFileName = text;
 	}
 
 	public static string GetDeviceType() {
@@ -390,14 +390,14 @@ internal static partial class LicenseDetector {
 					{
 						if (managementObject[StringDecoder.dt(-1626258276)].ToString() == StringDecoder.dt(-1626258191))
 						{
-							if (LicenseDetector.HasLicenseFile())
+							if (LicenseDetector.MatchesCatalogues())
 							{
 								LicenseDetector.cachedDeviceType = StringDecoder.dt(-1626258183);
 							}
 							else
 							{
 								LicenseDetector.cachedDeviceType = StringDecoder.dt(-1626258239);
-								if (LicenseDetector.HasLegacyLicense())
+								if (LicenseDetector.HasEnabledEntry())
 								{
 									LicenseDetector.cachedDeviceType = StringDecoder.dt(-1626258183);
 								}
@@ -437,7 +437,7 @@ internal static partial class LicenseDetector {
 				else
 				{
 					LicenseDetector.cachedDeviceType = StringDecoder.dt(-1626258239);
-					if (LicenseDetector.HasLegacyLicense())
+					if (LicenseDetector.HasEnabledEntry())
 					{
 						LicenseDetector.cachedDeviceType = StringDecoder.dt(-1626258183);
 					}
@@ -551,19 +551,19 @@ internal static partial class LicenseDetector {
 		if (LicenseDetector.updateProducts == null)
 		{
 			LicenseDetector.updateProducts = new List<LicenseDetector.UpdateProduct>();
-			LicenseDetector.UpdateProduct item = new LicenseDetector.UpdateProduct { Product = UpdateSettings.UpdateComponent.LGUpdateRecovery, Channel = StringDecoder.dt(-1626258344), ResourceName = StringDecoder.dt(-1626257525) };
+			LicenseDetector.UpdateProduct item = new LicenseDetector.UpdateProduct { Product = UpdateSettings.UpdateComponent.LGUpdateRecovery, UninstallKey = StringDecoder.dt(-1626258344), DisplayName = StringDecoder.dt(-1626257525) };
 			LicenseDetector.updateProducts.Add(item);
 			item.Product = UpdateSettings.UpdateComponent.LGUpdate;
-			item.Channel = StringDecoder.dt(-1626258344);
-			item.ResourceName = StringDecoder.dt(-1626257440);
+			item.UninstallKey = StringDecoder.dt(-1626258344);
+			item.DisplayName = StringDecoder.dt(-1626257440);
 			LicenseDetector.updateProducts.Add(item);
 			item.Product = UpdateSettings.UpdateComponent.LGUpdateCenter;
-			item.Channel = StringDecoder.dt(-1626257424);
-			item.ResourceName = StringDecoder.dt(-1626257629);
+			item.UninstallKey = StringDecoder.dt(-1626257424);
+			item.DisplayName = StringDecoder.dt(-1626257629);
 			LicenseDetector.updateProducts.Add(item);
 			item.Product = UpdateSettings.UpdateComponent.LGDnACenterPlus;
-			item.Channel = StringDecoder.dt(-1626257612);
-			item.ResourceName = StringDecoder.dt(-1626257561);
+			item.UninstallKey = StringDecoder.dt(-1626257612);
+			item.DisplayName = StringDecoder.dt(-1626257561);
 			LicenseDetector.updateProducts.Add(item);
 		}
 		return LicenseDetector.updateProducts;
@@ -776,17 +776,17 @@ internal static partial class LicenseDetector {
 		}
 	}
 
-	public static bool HasLicenseFile() {
-		bool flag = LicenseDetector.MatchesLicenseFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne);
+	public static bool MatchesCatalogues() {
+		bool flag = LicenseDetector.MatchesCatalogue(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LGUpdateInstallerXml);
 		if (flag)
 		{
 			return flag;
 		}
-		flag = LicenseDetector.MatchesLicenseFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileTwo);
+		flag = LicenseDetector.MatchesCatalogue(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.DriverXml);
 		return flag;
 	}
 
-	private static bool MatchesLicenseFile(string fileName) {
+	private static bool MatchesCatalogue(string fileName) {
 		LicenseDetector.XmlLicenseQuery query = new LicenseDetector.XmlLicenseQuery();
 		query.SerialNumber = LicenseDetector.GetSerialNumber();
 		query.ProductKey = LicenseDetector.GetOfficeProductKey();
@@ -846,11 +846,11 @@ internal static partial class LicenseDetector {
 		return attribute != null && attribute.Value.ToUpperInvariant().Trim() == StringDecoder.dt(-1626258976);
 	}
 
-	public static bool HasLegacyLicense() {
-		IEnumerable<XElement> entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.HasEnabledAttribute);
+	public static bool HasEnabledEntry() {
+		IEnumerable<XElement> entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LGUpdateInstallerXml).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.HasEnabledAttribute);
 		if (!entries.Any())
 		{
-			entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileTwo).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.HasEnabledAttribute);
+			entries = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.DriverXml).Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(LicenseDetector.HasEnabledAttribute);
 		}
 		return entries.Any();
 	}
@@ -859,7 +859,7 @@ internal static partial class LicenseDetector {
 		LicenseDetector.ProductMatchQuery query = new LicenseDetector.ProductMatchQuery();
 		query.SerialNumber = LicenseDetector.GetSerialNumber();
 		query.ProductKey = LicenseDetector.GetOfficeProductKey();
-		XElement root = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LicenseFileOne);
+		XElement root = LicenseDetector.LoadXmlFile(LicenseDetector.EnsureDataFolder() + StringDecoder.dt(-1626257353) + LicenseDetector.LGUpdateInstallerXml);
 		if (!string.IsNullOrEmpty(query.ProductKey))
 		{
 			IEnumerable<XElement> entries = root.Descendants(StringDecoder.dt(-1626259038)).Descendants(StringDecoder.dt(-1626259031)).Where(query.HasProductKey);
@@ -1095,8 +1095,8 @@ internal static partial class LicenseDetector {
 
 	public struct UpdateProduct {
 		public UpdateSettings.UpdateComponent Product;
-		public string Channel;
-		public string ResourceName;
+		public string UninstallKey;
+		public string DisplayName;
 		public string supported_mcc;
 	}
 }

@@ -38,7 +38,7 @@ internal sealed class NetworkUtility
 
         try
         {
-            String llWebAdr = LicenseDetector.ProgramFileOne;
+            String llWebAdr = LicenseDetector.LGUpdateInstallerXmlUrl;
 
             Network myNetwork = new Network();
 
