@@ -185,7 +185,7 @@ public sealed class InstallerViewModel : ProgressBase
             return new RelayCommand(() =>
             {
                 FileLogger.AppendLogEntry("ViewModel", "View_CloseClick");
-                clsInstallApp.SetPaused(true);
+                Updater.SetPaused(true);
 
                 CancelViewVisibility = Visibility.Visible;
                 InstallViewVisibility = Visibility.Collapsed;
@@ -204,7 +204,7 @@ public sealed class InstallerViewModel : ProgressBase
             return new RelayCommand(() =>
             {
                 FileLogger.AppendLogEntry("ViewModel", "View_CloseClick");
-                clsInstallApp.SetPaused(false);
+                Updater.SetPaused(false);
                 InstallViewVisibility = Visibility.Visible;
                 CancelViewVisibility = Visibility.Collapsed;
             });
@@ -236,17 +236,17 @@ public sealed class InstallerViewModel : ProgressBase
     }
 
     private IInstallView _View;
-    private ProductUpdater _clsInstallApp;
+    private ProductUpdater _Updater;
     public IInstallView View 
     {
         get { return _View; }
         set { _View = value; }
     }
 
-    public ProductUpdater clsInstallApp
+    public ProductUpdater Updater
     {
-        get { return _clsInstallApp; }
-        set { _clsInstallApp = value; }
+        get { return _Updater; }
+        set { _Updater = value; }
     }
 
     public ICommand ViewMinimizedCommand
@@ -326,11 +326,11 @@ public sealed class InstallerViewModel : ProgressBase
 
         // A new updater is created on each Start; the listeners must be attached before
         // StartWorker, or early progress and completion events would be lost.
-        clsInstallApp = new ProductUpdater();
-        clsInstallApp.AddProgressListener(new ProductUpdater.ProgressChangedHandler(OnProgress));
-        clsInstallApp.AddCompletedListener(new ProductUpdater.WorkerCompletedHandler(OnFinished));
+        Updater = new ProductUpdater();
+        Updater.AddProgressListener(new ProductUpdater.ProgressChangedHandler(OnProgress));
+        Updater.AddCompletedListener(new ProductUpdater.WorkerCompletedHandler(OnFinished));
 
-        clsInstallApp.StartWorker();
+        Updater.StartWorker();
         FileLogger.AppendLogEntry("Start", StringDecoder.Decode(-1626258542));
     }
         
@@ -464,8 +464,7 @@ public sealed class InstallerViewModel : ProgressBase
                 // The working directory is moved to the Windows folder first, since a folder that
                 // is the current directory cannot be deleted; any failure during cleanup is
                 // ignored.
-                String osDir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows);
-                System.Environment.CurrentDirectory = osDir;
+                System.Environment.CurrentDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows);
                 System.IO.Directory.Delete(LicenseDetector.EnsureDataFolder(), true);
             }
         }

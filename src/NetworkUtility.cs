@@ -12,7 +12,7 @@ using System.Runtime.CompilerServices;
 /// </summary>
 internal sealed class NetworkUtility
 {
-    private static int statusvalue;
+    private static int cancelState;
     public NetworkUtility()
     {
 
@@ -20,11 +20,11 @@ internal sealed class NetworkUtility
 
     public static int GetCancelState()
     {
-        return statusvalue;
+        return cancelState;
     }
     public static void SetCancelState(int state)
     {
-        statusvalue = state;
+        cancelState = state;
     }
 
     #region ############## Network Check
@@ -38,8 +38,6 @@ internal sealed class NetworkUtility
 
         try
         {
-            String llWebAdr = LicenseDetector.LGUpdateInstallerXmlUrl;
-
             Network myNetwork = new Network();
 
             if (myNetwork.IsAvailable)
@@ -48,7 +46,7 @@ internal sealed class NetworkUtility
 
                 if (connectionProbe.IsConnected)
                 {
-                    HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(llWebAdr);
+                    HttpWebRequest myReq = (HttpWebRequest)WebRequest.Create(LicenseDetector.LGUpdateInstallerXmlUrl);
                     myReq.Timeout = 15000; // millisec
                     myReq.Method = "GET";
                     HttpWebResponse myResp = (HttpWebResponse)myReq.GetResponse();
@@ -127,9 +125,9 @@ internal sealed class NetworkUtility
         retVal = false;
         try
         {
-         var   instance = (IConnectionProbe) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(LicenseDetector.csNETWORK_LIST_MANAGER_CSID)));
+         var   connectionProbe = (IConnectionProbe) Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid(LicenseDetector.csNETWORK_LIST_MANAGER_CSID)));
 
-            if (instance.IsConnected)
+            if (connectionProbe.IsConnected)
             {
                 int bytesRead = 0;
 
@@ -149,12 +147,10 @@ internal sealed class NetworkUtility
                         File.Delete(localFileName);
                     }
 
-                    FileStream newFile = File.Create(localFileName);
-                    newFile.Close();
+                    File.Create(localFileName).Close();
 
                     long OldFileSize = 0;
 
-                    UInt64 ClientDataDownCount = 0;
                     if (GetCancelState() == -1)
                     {
                         return retVal;
@@ -162,15 +158,15 @@ internal sealed class NetworkUtility
 
                     if (downFileSize > OldFileSize)
                     {
-                            HttpWebRequest instance2 = (HttpWebRequest)WebRequest.Create(theURL);
-                            instance2.Timeout = 15000; // millisec
+                            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(theURL);
+                            request.Timeout = 15000; // millisec
                             // The 2 s read timeout makes a stalled stream throw, so the catch
                             // returns false instead of the download hanging.
-                            instance2.ReadWriteTimeout = 2000;
+                            request.ReadWriteTimeout = 2000;
 
-                        instance2.AddRange((int)OldFileSize);
+                        request.AddRange((int)OldFileSize);
 
-                        response = (HttpWebResponse)instance2.GetResponse();
+                        response = (HttpWebResponse)request.GetResponse();
                         if (GetCancelState() == -1)
                         {                                
                             response.Close();
@@ -193,11 +189,10 @@ internal sealed class NetworkUtility
                             // Reads in 7 KB chunks; the cancel state is checked once per chunk, so
                             // a cancel takes effect within one read.
                             byte[] buffer = new byte[7 * 1024];
-                            bytesRead = responseStream.Read(buffer, 0, 7 * 1024);
+                            bytesRead = responseStream.Read(buffer, 0, buffer.Length);
                             if (bytesRead > 0)
                             {
                                 LocalFileStream.Write(buffer, 0, bytesRead);
-                                ClientDataDownCount = (UInt64)(ClientDataDownCount + (UInt64)bytesRead);
                                 LocalFileStream.Flush();
                             }
                             else
