@@ -9,7 +9,7 @@ public static partial class UpdateSettings {
     private static extern long WritePrivateProfileString(string section, string key, string value, string filePath);
     [DllImport("kernel32")]
     private static extern int GetPrivateProfileString(string section, string key, string defaultValue, System.Text.StringBuilder retVal, int size, string filePath);
-    public static string Message = string.Empty;
+    public static string UnsupportedModels = string.Empty;
     /// <summary>
     /// NULL (-1) marks that no update has run yet. 0 and 1 are success codes, and 2 to 6 are error
     /// codes.
